@@ -1214,11 +1214,11 @@ namespace ElraTor.EDM
 
             if (m_is64bit)
             {
-                CClientX64API.PrgSetSelMain(m_handle, m);
+                ret = CClientX64API.PrgSetSelMain(m_handle, m);
             }
             else
             {
-                CClientX86API.PrgSetSelMain(m_handle, m);
+                ret = CClientX86API.PrgSetSelMain(m_handle, m);
             }
 
             if (ret == (int)EnumErrCode.Ok)
@@ -1258,11 +1258,11 @@ namespace ElraTor.EDM
 
             if (m_is64bit)
             {
-                CClientX64API.SetToolOffset(m_handle, tool);
+                ret = CClientX64API.SetToolOffset(m_handle, tool);
             }
              else
             {
-                CClientX86API.SetToolOffset(m_handle,tool );
+                ret = CClientX86API.SetToolOffset(m_handle,tool );
              }
 
             if (ret == (int)EnumErrCode.Ok)
