@@ -1187,7 +1187,7 @@ namespace ElraTor.EDM
                     ret = CClientX86API.PrgReadList(m_handle, p, ref i, ptr);
                 }
 
-                for (int n = 0; n < i; n++)
+                for (int n = 0; (ret == (int)EnumErrCode.Ok) && (n < i); n++)
                 {
                     IntPtr ptrPrgInfo = new IntPtr(ptr.ToInt64() + Marshal.SizeOf(typeof(RM_PRG_LIST)) * n);
 
