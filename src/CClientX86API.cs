@@ -10,8 +10,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using ElraTor.EDM;
-
 namespace ElraTor.EDM
 {
     /// <summary>
