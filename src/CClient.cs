@@ -478,8 +478,7 @@ namespace ElraTor.EDM
             RM_EDM_DISPNC rm;
 
             rm.disp_nc = "";
-            UInt32[] ui = new UInt32[8];
-            rm.disp_cursor = ui;
+            rm.disp_cursor = new UInt32[8];
 
             if (m_is64bit)
             {
@@ -1165,11 +1164,11 @@ namespace ElraTor.EDM
 
             if (m_is64bit)
             {
-                ret = CClientX64API.PrgReadList(m_handle, p, ref i, new IntPtr());
+                ret = CClientX64API.PrgReadList(m_handle, p, ref i, IntPtr.Zero);
             }
             else
             {
-                ret = CClientX86API.PrgReadList(m_handle, p, ref i, new IntPtr());
+                ret = CClientX86API.PrgReadList(m_handle, p, ref i, IntPtr.Zero);
             }
 
             if ((ret == (int)EnumErrCode.Ok) && (i > 0))
@@ -1189,7 +1188,7 @@ namespace ElraTor.EDM
 
                 for (int n = 0; (ret == (int)EnumErrCode.Ok) && (n < i); n++)
                 {
-                    IntPtr ptrPrgInfo = new IntPtr(ptr.ToInt64() + Marshal.SizeOf(typeof(RM_PRG_LIST)) * n);
+                    IntPtr ptrPrgInfo = new IntPtr(ptr.ToInt64() + sizeOfRmPrgList * n);
 
                     RM_PRG_LIST prgInfo = (RM_PRG_LIST)Marshal.PtrToStructure(ptrPrgInfo, typeof(RM_PRG_LIST));
 
@@ -1280,8 +1279,7 @@ namespace ElraTor.EDM
         {
             RM_TOOL_OFFSET rm;
             rm.toolno = toolno;
-            int[] ui = new int[4];
-            rm.offset = ui;
+            rm.offset = new int[4];
 
             if (m_is64bit)
             {
