@@ -7,11 +7,11 @@ using Xunit;
 
 namespace ElraTor.EDM.Tests
 {
-    // jobs の 1 つにつき 1 つ。値は stubs/machine.txt のもの、または前の呼び出しの結果
-    public class JobTests : Machine
+    // CClient の用途 1 つにつき 1 つ。値は stubs/machine.txt のもの、または前の呼び出しの結果
+    public class ClientTests : Machine
     {
         [Fact]
-        public void Job01_ConnectSetTimeoutIsConnectedDisconnect()
+        public void ConnectSetTimeoutIsConnectedDisconnect()
         {
             Assert.True(m_client.SetTimeout(1000));
             Assert.True(m_client.IsConnected());
@@ -22,7 +22,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job02_LastErrorTellsWhy()
+        public void LastErrorTellsWhy()
         {
             Assert.False(m_client.PrgAddDir(@"C:\PRG"));
             Assert.Equal(EnumErrCode.Invpath, m_client.GetLastError());
@@ -33,13 +33,13 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job03_ControlStatus()
+        public void ControlStatus()
         {
             Assert.Equal(EnumEdmStatus.Halt, m_client.EdmCtrlStatus());
         }
 
         [Fact]
-        public void Job04_MachineError()
+        public void MachineError()
         {
             UInt16 no = m_client.EdmGetError();
             Assert.Equal(4101, no);
@@ -48,14 +48,14 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job05_MachineComment()
+        public void MachineComment()
         {
             Assert.Equal(17, m_client.EdmGetComment());
             Assert.Equal("加工液面を確認してください", m_client.EdmGetComMsg(17));
         }
 
         [Fact]
-        public void Job06_AxisPositions()
+        public void AxisPositions()
         {
             Assert.Equal(-45250, m_client.EdmGetMachine(EnumAxisNo.Y));
             Assert.Equal(15075, m_client.EdmGetPosition(EnumAxisNo.Z, 2));
@@ -66,14 +66,14 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job07_Alarm()
+        public void Alarm()
         {
             CAlarm a = m_client.EdmGetAlarm();
             Assert.Equal(new byte[] { 1, 2, 4, 8, 16, 32 }, new[] { a.e_alarm1, a.e_alarm2, a.e_alarm3, a.e_alarm4, a.e_alarm5, a.e_alarm6 });
         }
 
         [Fact]
-        public void Job08_FunctionFlags()
+        public void FunctionFlags()
         {
             CMState m = m_client.EdmGetMState();
             Assert.Equal(Enumerable.Range(1, 16).Select(i => (byte)i), new[] { m.e_float, m.e_st, m.e_hsv, m.e_pump, m.e_dry, m.e_single,
@@ -81,7 +81,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job09_NcDisplay()
+        public void NcDisplay()
         {
             CDispNc d = m_client.EdmGetDispNc();
             Assert.Equal(new uint[] { 3, 1, 4, 15, 9, 26, 5, 35 }, d.cursor);
@@ -89,7 +89,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job10_Condition()
+        public void Condition()
         {
             CCondition c = m_client.EdmGetCondition();
             Assert.Equal(new uint[] { 201, 16, 17, 3, 4, 45, 5, 6, 7, 70000, 8, 9, 10, 11, 12, 13, 14, 15, 18, 19, 20, 21, 22 },
@@ -98,7 +98,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job11_Timers()
+        public void Timers()
         {
             CTime run = m_client.EdmGetRunTime();
             Assert.Equal((12u, 34u, 56u), (run.hour, run.minute, run.second));
@@ -111,21 +111,21 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job12_CountersAndMeters()
+        public void CountersAndMeters()
         {
             Assert.Equal(new long[] { 23, 25, 24, 1207, 1500, 85, -12 }, new long[] { m_client.EdmGetQscNestCnt(), m_client.EdmGetM98LoopCnt(),
                 m_client.EdmGetM98CurrCnt(), m_client.EdmGetToolNo(), m_client.EdmGetPowerIn(), m_client.EdmGetVoltage(), m_client.EdmGetCurrent() });
         }
 
         [Fact]
-        public void Job13_Version()
+        public void Version()
         {
             CVersion v = m_client.EdmGetVersion();
             Assert.Equal(("CNC-2.41", "PLC-1.07", "SRV-3.15"), (v.version0, v.version1, v.version2));
         }
 
         [Fact]
-        public void Job14_LocalCorrection()
+        public void LocalCorrection()
         {
             Int32 val = 0;
             Assert.True(m_client.EdmSetLocallHosei(200, -120, "WORK1.HOS"));
@@ -136,7 +136,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job15_GlobalCorrection()
+        public void GlobalCorrection()
         {
             Int32 val = 0;
             Assert.True(m_client.EdmSetGlobalHosei(301, 777));
@@ -145,7 +145,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job16_NcRequests()
+        public void NcRequests()
         {
             Assert.True(m_client.EdmReqNcReset());
             Assert.Equal(0, m_client.EdmGetError());
@@ -158,7 +158,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job17_ManageFoldersAndFiles()
+        public void ManageFoldersAndFiles()
         {
             Assert.True(m_client.PrgAddDir(@"EDM_HDD\A"));
             Assert.True(m_client.PrgUpload(@"EDM_HDD\A", LocalFile("P1.NC", new byte[] { 1, 2, 3 })));
@@ -179,7 +179,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job18_UploadAndDownload()
+        public void UploadAndDownload()
         {
             byte[] data = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
             Assert.True(m_client.PrgUpload(CClient.EDM_HDD, LocalFile("UP.NC", data)));
@@ -189,7 +189,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job19_ReadList()
+        public void ReadList()
         {
             Assert.True(m_client.PrgAddDir(@"EDM_HDD\SUB"));
             Assert.True(m_client.PrgUpload(@"EDM_HDD\MAIN.NC", LocalFile("x.nc", new byte[1234])));
@@ -207,7 +207,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job20_SelectMainProgram()
+        public void SelectMainProgram()
         {
             Assert.True(m_client.PrgUpload(CClient.EDM_HDD, LocalFile("SEQ.PSE", new byte[] { 7 })));
             Assert.True(m_client.PrgSetSelMain(@"EDM_HDD\SEQ.PSE"));
@@ -215,7 +215,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job21_ToolOffsets()
+        public void ToolOffsets()
         {
             CToolOffset set = new CToolOffset();
             set.toolno = 7;
@@ -226,7 +226,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job22_ToolChangeCommands()
+        public void ToolChangeCommands()
         {
             Assert.Equal(0, m_client.EdmCtrlFrontDoor(true));
             Assert.Equal(1, m_client.EdmStatFrontDoor());
@@ -240,7 +240,7 @@ namespace ElraTor.EDM.Tests
         }
 
         [Fact]
-        public void Job23_ToolChangeStates()
+        public void ToolChangeStates()
         {
             Assert.Equal(new ushort[] { 5, 1, 65535, 2, 3, 4, 6 }, new[] { m_client.EdmStatFrontDoor(), m_client.EdmStatSpindleChuck(),
                 m_client.EdmStatMagaginTurn(), m_client.EdmStatMagaginExistTool(), m_client.EdmStatSpindleExistTool(),
